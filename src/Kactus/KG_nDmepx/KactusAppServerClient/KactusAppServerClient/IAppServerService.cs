@@ -21,6 +21,7 @@ namespace KactusAppServerClient.ServiceReference
         object AS_DataRequest(string ProviderName, object[] Data);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKGnDmepxWCF/AS_GetProviderNames", ReplyAction="http://kactus/IKGnDmepxWCF/AS_GetProviderNamesResponse")]
+        [System.ServiceModel.ServiceKnownType(typeof(object[]))]
         object AS_GetProviderNames();
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKGnDmepxWCF/AS_GetParams", ReplyAction="http://kactus/IKGnDmepxWCF/AS_GetParamsResponse")]
