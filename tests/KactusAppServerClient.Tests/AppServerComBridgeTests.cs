@@ -118,7 +118,16 @@ namespace KactusAppServerClient.Tests
         public void ALostSessionIsReportedThenReconnectedWithTheSavedLogin()
         {
             AppServerComBridge server = Connect();
-            fixture.Restart();
+            fixture.Dispose();
+            try
+            {
+                // With the server stopped, the login again fails, and the call reports it.
+                Assert.Throws<COMException>(() => server.AS_GetProviderNames());
+            }
+            finally
+            {
+                fixture.Restart();
+            }
 
             Assert.Contains("El tiempo de inactividad ha sido superado", Assert.Throws<COMException>(() => server.BuscarFechaServidor()).Message);
             Assert.IsType<object[]>(server.AS_GetProviderNames());

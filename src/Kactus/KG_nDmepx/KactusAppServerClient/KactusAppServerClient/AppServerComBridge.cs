@@ -96,13 +96,7 @@ namespace KactusAppServerClient
             }
             catch (TimeoutException e)
             {
-                InicializaServer();
-                vResult = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref  OwnerData);
-
-                if (vResult == null)
-                    return DBNull.Value;
-               
-                return vResult;
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -318,14 +312,14 @@ namespace KactusAppServerClient
                 p_data_out = 0;
                 p_txtError = e.Message;
 
-                return 0;
+                return 1;
             }
             catch (TimeoutException e)
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
 
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {
@@ -547,14 +541,9 @@ namespace KactusAppServerClient
 
                     return implResult;
                 }
-                catch (TimeoutException)
+                catch (TimeoutException e)
                 {
-                InicializaServer(); 
-                tempdata_in = (object[])pDataIN;
-                int implResult = com.EjecutarSQL(tempdata_in, out tempdata_out, out pStError);
-                pDataOUT = tempdata_out;
-
-                return implResult;
+                    throw new COMException(e.GetType().FullName + "  " + Message);
                 }
                 catch (Exception e)
                 {
