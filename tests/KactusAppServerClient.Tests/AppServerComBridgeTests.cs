@@ -126,7 +126,7 @@ namespace KactusAppServerClient.Tests
             }
             finally
             {
-                fixture.Restart();
+                fixture.Start();
             }
 
             Assert.Contains("El tiempo de inactividad ha sido superado", Assert.Throws<COMException>(() => server.BuscarFechaServidor()).Message);

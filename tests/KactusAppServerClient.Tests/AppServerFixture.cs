@@ -21,7 +21,7 @@ namespace KactusAppServerClient.Tests
             Start();
         }
 
-        void Start()
+        public void Start()
         {
             string configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
             string exe = Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/AppServer/bin", configuration, "net48/AppServer.exe");
