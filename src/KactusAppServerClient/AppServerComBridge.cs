@@ -9,7 +9,7 @@ namespace KactusAppServerClient
     [ComVisible(true)]
     public interface IAppServerComBridge
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
 
         // hgFuncionesGenerales
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
@@ -41,7 +41,7 @@ namespace KactusAppServerClient
 
         private object g_data_in, g_data_out;
         private string g_Txterror;
-        private string g_valueA, g_valueB;
+        private string g_host, g_port;
        
        
 
@@ -52,19 +52,17 @@ namespace KactusAppServerClient
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
 
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            ServiceWrapper<KactusAppServerClient.ServiceReference.IAppServerService> scW
-                = new ServiceWrapper<KactusAppServerClient.ServiceReference.IAppServerService>(valueA, valueB);
-            com = scW.Channel;
+            g_host = host;
+            g_port = port;
+            com = new ServiceWrapper<KactusAppServerClient.ServiceReference.IAppServerService>(host, port).Channel;
         }
         #region IAppServer Members
 
